@@ -327,6 +327,7 @@ public partial class SGGameUtils
 								    m_hManagedAudioInstances[ i ].fTotalTime < 0.5f )
 								{
 									nManagedInstanceIndex = i;
+									ResetManagedAudioInstance( i );
 									break;
 								}
 							}
@@ -550,7 +551,8 @@ public partial class SGGameUtils
 		//-------------------------------------------------------------
 		private void ResetManagedAudioInstance(int nIndex)
 		{
-			if( m_hManagedAudioInstances[ nIndex ].nResourceIndex != -1 )
+			if( m_hManagedAudioInstances[ nIndex ].nResourceIndex != -1 &&
+				m_hAudioResources[ m_hManagedAudioInstances[ nIndex ].nResourceIndex ].nManagedInstanceIndex == nIndex )
 				m_hAudioResources[ m_hManagedAudioInstances[ nIndex ].nResourceIndex ].nManagedInstanceIndex = -1;
 			
 			if( m_hManagedAudioInstances[ nIndex ].hAudioSource.clip != null )
@@ -772,6 +774,7 @@ public partial class SGGameUtils
 				m_hUserAudioInstances[ nListIndex ].hAudioSource.timeSamples = nValue;
 				
 				m_hUserAudioInstances[ nListIndex ].fCurrentTime = ((float)nValue) / 22050.0f;
+				m_hUserAudioInstances[ nListIndex ].nLastFrameTimeInPCM = -1;
 				
 				return true;
 			}
@@ -900,6 +903,7 @@ public partial class SGGameUtils
 				if( IsUserAudioInstancePlaying( nListIndex ) )
 				{
 					m_hUserAudioInstances[ nListIndex ].bPaused = true;
+					m_hUserAudioInstances[ nListIndex ].nResumeTimeInPCM = m_hUserAudioInstances[ nListIndex ].hAudioSource.timeSamples;
 					m_hUserAudioInstances[ nListIndex ].hAudioSource.Pause();
 				}
 				

@@ -131,6 +131,13 @@ public class AudioTests : SGTestScene
 		RunFrame(0.2f);
 		Assert.False(Audio.IsAudioPlaying(1));
 		Assert.Null(GetAudioSource("managed0").clip);
+
+		Audio.PlayAudio(1, false);
+		RunFrame(0.2f);
+		Audio.PlayAudio(1, false);
+		RunFrame(0.35f);
+		Assert.True(Audio.IsAudioPlaying(1));
+		Assert.True(Audio.StopAudio(1, false));
 	}
 
 	[Fact]
@@ -197,6 +204,9 @@ public class AudioTests : SGTestScene
 		RunFrame(0.2f);
 		Assert.True(Audio.IsUserAudioInstancePlaying(nUser));
 		Assert.Equal(8820, Audio.GetUserAudioInstanceCurrentTimeInPCM(nUser));
+		Assert.True(Audio.SetUserAudioInstanceCurrentTimeInPCM(nUser, 2205));
+		RunFrame(0.2f);
+		Assert.True(Audio.IsUserAudioInstancePlaying(nUser));
 
 		RunFrame(0.2f);
 		Assert.False(Audio.IsUserAudioInstancePlaying(nUser));

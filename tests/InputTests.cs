@@ -218,7 +218,7 @@ public class InputTests : SGTestScene
 	}
 
 	[Fact]
-	public void Job8_ShakeIsTheKeyReleasedInThisFrame()
+	public void Job8_ShakeIsAJoltOfTheDeviceOrTheKeyReleasedInThisFrame()
 	{
 		KeyCode eShakeKey = (KeyCode)SGGameUtils.SGInputHandler.SPECIAL_INPUT_2;
 		Input.SetKey(eShakeKey, true);
@@ -231,5 +231,9 @@ public class InputTests : SGTestScene
 
 		RunFrame(0.1f);
 		Assert.False(Touch.IsShakeInProgress());
+
+		Input.acceleration = new Vector3(2.5f, 0.0f, 0.0f);
+		RunFrame(1.0f / 60.0f);
+		Assert.True(Touch.IsShakeInProgress());
 	}
 }
