@@ -774,7 +774,7 @@ public partial class SGGameUtils
 				m_hUserAudioInstances[ nListIndex ].hAudioSource.timeSamples = nValue;
 				
 				m_hUserAudioInstances[ nListIndex ].fCurrentTime = ((float)nValue) / 22050.0f;
-				m_hUserAudioInstances[ nListIndex ].nLastFrameTimeInPCM = -1;
+				m_hUserAudioInstances[ nListIndex ].nLastFrameTimeInPCM = nValue;
 				
 				return true;
 			}

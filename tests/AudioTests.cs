@@ -210,6 +210,12 @@ public class AudioTests : SGTestScene
 
 		RunFrame(0.2f);
 		Assert.False(Audio.IsUserAudioInstancePlaying(nUser));
+
+		Assert.True(Audio.PlayUserAudioInstance(nUser, false));
+		RunFrame(0.2f);
+		Assert.True(Audio.SetUserAudioInstanceCurrentTimeInPCM(nUser, 10000));
+		RunFrame(0.2f);
+		Assert.False(Audio.IsUserAudioInstancePlaying(nUser));
 	}
 
 	[Fact]
