@@ -227,7 +227,7 @@ public partial class SGGameUtils
 		//-------------------------------------------------------------
 		public bool IsShakeInProgress()
 		{
-			return m_bAccShakeDetected || Input.GetKeyUp( (KeyCode)SPECIAL_INPUT_2 );
+			return m_bAccShakeDetected || Input.GetKeyUp( KeyCode.Space );
 		}
 		
 		//-------------------------------------------------------------

@@ -91,7 +91,7 @@ public partial class SGGameUtils : MonoBehaviour
 	//-------------------------------------------------------------
 	public void GetRotatedVector2D(float fX, float fY, float fAngle, ref Vector2 vResult)
 	{
-		float fA = 0.017453292f * fAngle;
+		float fA = Mathf.Deg2Rad * fAngle;
 
 		vResult.x = fX * Mathf.Cos(fA) - fY * Mathf.Sin(fA);
 		vResult.y = fX * Mathf.Sin(fA) + fY * Mathf.Cos(fA);

@@ -220,12 +220,11 @@ public class InputTests : SGTestScene
 	[Fact]
 	public void Job8_ShakeIsAJoltOfTheDeviceOrTheKeyReleasedInThisFrame()
 	{
-		KeyCode eShakeKey = (KeyCode)SGGameUtils.SGInputHandler.SPECIAL_INPUT_2;
-		Input.SetKey(eShakeKey, true);
+		Input.SetKey(KeyCode.Space, true);
 		RunFrame(0.1f);
 		Assert.False(Touch.IsShakeInProgress());
 
-		Input.SetKey(eShakeKey, false);
+		Input.SetKey(KeyCode.Space, false);
 		RunFrame(0.1f);
 		Assert.True(Touch.IsShakeInProgress());
 

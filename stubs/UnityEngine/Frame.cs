@@ -11,6 +11,7 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
+		Space = 32
 	}
 
 	//-------------------------------------------------------------

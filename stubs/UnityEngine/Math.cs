@@ -173,6 +173,8 @@ namespace UnityEngine
 
 	public static class Mathf
 	{
+		public const float Deg2Rad = (float)Math.PI / 180.0f;
+
 		public static float Clamp01(float fValue)
 		{
 			return Clamp(fValue, 0.0f, 1.0f);
