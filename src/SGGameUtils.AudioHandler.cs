@@ -255,7 +255,7 @@ public partial class SGGameUtils
 
 					if( bManualLoad == false )
 					{
-						m_hAudioResources[ nIndex ].hAudioClip = (AudioClip)Resources.Load( m_hAudioResources[ nIndex ].sResourceLoadPath,typeof(AudioClip)) as AudioClip;
+						m_hAudioResources[ nIndex ].hAudioClip = (AudioClip)Resources.Load( m_hAudioResources[ nIndex ].sResourceLoadPath,typeof(AudioClip));
 					}
 					
 					if( bManualLoad == true || m_hAudioResources[ nIndex ].hAudioClip != null)
@@ -773,7 +773,7 @@ public partial class SGGameUtils
 			{
 				m_hUserAudioInstances[ nListIndex ].hAudioSource.timeSamples = nValue;
 				
-				m_hUserAudioInstances[ nListIndex ].fCurrentTime = ((float)nValue) / 22050.0f;
+				m_hUserAudioInstances[ nListIndex ].fCurrentTime = nValue / 22050.0f;
 				m_hUserAudioInstances[ nListIndex ].nLastFrameTimeInPCM = nValue;
 				
 				return true;
@@ -996,7 +996,7 @@ public partial class SGGameUtils
 				if( m_hAudioResources[ nResourceIndex ].hAudioClip == null )
 				{
 					m_hAudioResources[ nResourceIndex ].hAudioClip = 
-						(AudioClip)Resources.Load( m_hAudioResources[ nResourceIndex ].sResourceLoadPath,typeof(AudioClip)) as AudioClip;
+						(AudioClip)Resources.Load( m_hAudioResources[ nResourceIndex ].sResourceLoadPath,typeof(AudioClip));
 					
 					if( m_hAudioResources[ nResourceIndex ].hAudioClip != null )
 					{
@@ -1138,9 +1138,6 @@ public partial class SGGameUtils
 			int nCategoryIndex = GetAudioCategoryIndex( nCategoryID );
 			if( nCategoryIndex != -1 && m_hAudioCategories[ nCategoryIndex ].bPaused == false )
 			{
-				int nUserCount = 0;
-				int nManagedCount = 0;
-				
 				m_hAudioCategories[ nCategoryIndex ].bPaused = true;
 				
 				for( int i = 0; i < MAX_MANAGED_AUDIO_INSTANCES; i++)
@@ -1153,8 +1150,6 @@ public partial class SGGameUtils
 
 						m_hManagedAudioInstances[ i ].nResumeTimeInPCM = m_hManagedAudioInstances[ i ].hAudioSource.timeSamples; 
 						m_hManagedAudioInstances[ i ].hAudioSource.Pause();
-
-						nManagedCount++;
 					}
 				}
 				
@@ -1167,8 +1162,6 @@ public partial class SGGameUtils
 
 						m_hUserAudioInstances[ i ].nResumeTimeInPCM = m_hUserAudioInstances[ i ].hAudioSource.timeSamples;
 						m_hUserAudioInstances[ i ].hAudioSource.Pause();
-
-						nUserCount++;
 					}
 				}
 			}
@@ -1182,9 +1175,6 @@ public partial class SGGameUtils
 			int nCategoryIndex = GetAudioCategoryIndex( nCategoryID );
 			if( nCategoryIndex != -1 && m_hAudioCategories[ nCategoryIndex ].bPaused == true )
 			{
-				int nUserCount = 0;
-				int nManagedCount = 0;
-				
 				m_hAudioCategories[ nCategoryIndex ].bPaused = false;
 				
 				for( int i = 0; i < MAX_MANAGED_AUDIO_INSTANCES; i++)
@@ -1201,8 +1191,6 @@ public partial class SGGameUtils
 
 						m_hManagedAudioInstances[ i ].nLastFrameTimeInPCM = -1;
 						m_hManagedAudioInstances[ i ].fTimeSinceKeepAliveDetect = -1;
-
-						nManagedCount++;
 					}
 				}
 				
@@ -1218,8 +1206,6 @@ public partial class SGGameUtils
 
 						m_hUserAudioInstances[ i ].nLastFrameTimeInPCM = -1;
 						m_hUserAudioInstances[ i ].fTimeSinceKeepAliveDetect = -1;
-
-						nUserCount++;
 					}
 				}
 			}
@@ -1277,7 +1263,7 @@ public partial class SGGameUtils
 			{
 				if( m_hUserAudioInstances[ i ].bActive && m_hUserAudioInstances[ i ].bPaused == false)
 				{
-					m_hUserAudioInstances[ i ].fCurrentTime = (float)m_hUserAudioInstances[ i ].hAudioSource.timeSamples / 22050.0f;
+					m_hUserAudioInstances[ i ].fCurrentTime = m_hUserAudioInstances[ i ].hAudioSource.timeSamples / 22050.0f;
 					
 					// NON-LOOPING
 					if( m_hUserAudioInstances[ i ].hAudioSource.loop == false )
